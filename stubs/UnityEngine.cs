@@ -187,7 +187,6 @@ namespace UnityEngine
     {
         Transform parentTransform;
         readonly List<Transform> children = new List<Transform>();
-        Vector3 eulerAngles;
 
         public Vector3 localPosition;
         public Vector3 localScale = new Vector3(1, 1, 1);
@@ -209,9 +208,9 @@ namespace UnityEngine
             set { localPosition = parent == null ? value : value - parent.position; }
         }
 
+        // The stand-in draws nothing, so no rotation is kept.
         public void Rotate(float xAngle, float yAngle, float zAngle)
         {
-            eulerAngles = eulerAngles + new Vector3(xAngle, yAngle, zAngle);
         }
 
         public Transform Find(string name)
