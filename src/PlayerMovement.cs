@@ -46,19 +46,19 @@ public class PlayerMovement : MonoBehaviour
 
         Vector3 pz = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         offset = player.position - pz;
-        StartCoroutine(ScaleDownRings());
+        StartCoroutine("ScaleDownRings");
     }
 
     void OnMouseUp()
     {
         isDragging = false;
         offset = Vector3.zero;
-        StartCoroutine(ScaleUpRings());
+        StartCoroutine("ScaleUpRings");
     }
 
     IEnumerator ScaleDownRings()
     {
-        StopCoroutine(ScaleUpRings());
+        StopCoroutine("ScaleUpRings");
         while (playerRings.localScale.x > 0.01f)
         {
             yield return new WaitForEndOfFrame();
@@ -71,7 +71,7 @@ public class PlayerMovement : MonoBehaviour
 
     public IEnumerator ScaleUpRings()
     {
-        StopCoroutine(ScaleDownRings());
+        StopCoroutine("ScaleDownRings");
         while (playerRings.localScale.x < 2.0f)
         {
             yield return new WaitForEndOfFrame();

@@ -172,8 +172,14 @@ namespace UnityEngine
             }
         }
 
+        // By the method's name, public or not, as Unity finds it.
+        public void StartCoroutine(string methodName)
+        {
+            StartCoroutine((IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null));
+        }
+
         // Every coroutine has already ended, so there is nothing to stop.
-        public void StopCoroutine(IEnumerator routine)
+        public void StopCoroutine(string methodName)
         {
         }
 
