@@ -64,10 +64,10 @@ public class LevelSelection : MonoBehaviour
                     float newBestTimeInSeconds = float.Parse(itemData["Stage" + (s + 1).ToString()][i]["personalRecord"].ToString());
                     int minutes = (int)(newBestTimeInSeconds / 60);
                     int seconds = (int)(newBestTimeInSeconds % 60);
-                    // Despite the name, this is hundredths of a second: 83.456 s gives minutes 1,
+                    // Hundredths of a second: 83.456 s gives minutes 1,
                     // seconds 23, and 8345 % 100 = 45, shown as "01.23.45".
-                    int milliSeconds = ((int)(newBestTimeInSeconds * 100)) % 100;
-                    levelObject.transform.Find("TimeText").GetComponent<Text>().text = string.Format("{0:00}.{1:00}.{2:00}", minutes, seconds, milliSeconds);
+                    int hundredths = ((int)(newBestTimeInSeconds * 100)) % 100;
+                    levelObject.transform.Find("TimeText").GetComponent<Text>().text = string.Format("{0:00}.{1:00}.{2:00}", minutes, seconds, hundredths);
 
                     //Display stars levels
                     int personalBestInStarsAchieved = int.Parse(itemData["Stage" + (s + 1).ToString()][i]["starsAchieved"].ToString());
