@@ -1,4 +1,3 @@
-using System.Net.NetworkInformation;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -133,7 +132,6 @@ public class LevelSelection : MonoBehaviour
             return false;
         }
         GameObject.Find("StagePanel_" + stage).transform.Find("UnlockText").GetComponent<Text>().text = string.Empty;
-        int prevStageMaxLevelNumber = levelsData["Stage" + (stage - 1).ToString()].Count;
 
         //return true for the level1 of any stage
         if (level == 0)
