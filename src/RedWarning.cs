@@ -17,11 +17,9 @@ public class RedWarning : MonoBehaviour
         var width = sr.sprite.bounds.size.x;
         var height = sr.sprite.bounds.size.y;
 
-        var worldScreenHeight = (double)Camera.main.orthographicSize * 2.0;
-        var worldScreenWidth = (double)(worldScreenHeight / Screen.height * Screen.width);
+        var worldScreenHeight = Camera.main.orthographicSize * 2.0;
+        var worldScreenWidth = worldScreenHeight / Screen.height * Screen.width;
 
-        Vector3 xWidth = new Vector3((float)worldScreenWidth / width, (float)worldScreenHeight / height, 1f);
-
-        transform.localScale = xWidth;
+        transform.localScale = new Vector3((float)worldScreenWidth / width, (float)worldScreenHeight / height, 1f);
     }
 }
